@@ -9,7 +9,8 @@ using System.Threading;
 
 namespace KNmRephtWCF
 {
-	[ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+	// Mono sólo devuelve el mensaje de una FaultException con IncludeExceptionDetailInFaults.
+	[ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
 	public class ServidorRepht : IKNmRephtWCF
 	{
 		private static readonly SqliteConnection conexion = Abrir();
