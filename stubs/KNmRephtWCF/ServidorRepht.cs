@@ -205,7 +205,7 @@ namespace KNmRephtWCF
 		public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
 		{
 			Sesion();
-			object[] valores = Params as object[] ?? (Params == null || "".Equals(Params) ? null : new object[] { Params });
+			object[] valores = Params == null || "".Equals(Params) ? null : new object[] { Params };
 			lock (conexion)
 			{
 				OwnerData = Comando(CommandText, valores).ExecuteNonQuery();
