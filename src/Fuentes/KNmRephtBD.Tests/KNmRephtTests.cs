@@ -72,6 +72,8 @@ namespace KNmRephtBD.Tests
 			Assert.Equal("Usuario requerido", error);
 			Assert.Equal(0, repht.ProgramLogin(new object[] { "ana" }, out datos, out error));
 			Assert.Equal(new object[] { "ana" }, (object[])datos);
+			servidor.Reiniciar();
+			Assert.Equal(1, repht.ProgramLogin(new object[] { "ana" }, out datos, out error));
 		}
 
 		[Fact]

@@ -323,14 +323,14 @@ namespace KNmRephtBD
 				CommunicationException communicationException = communicationException1;
 				p_data_out = 0;
 				p_txtError = communicationException.Message;
-				return 0;
+				return 1;
 			}
 			catch (TimeoutException timeoutException1)
 			{
 				TimeoutException timeoutException = timeoutException1;
 				p_data_out = 0;
 				p_txtError = timeoutException.Message;
-				return 0;
+				return 1;
 			}
 			catch (Exception exception1)
 			{
