@@ -7,7 +7,7 @@ namespace KNmRephtBD
 	[ComVisible(true)]
 	public interface IKNmRepht
 	{
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string servidor, string puerto);
 
 		int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 

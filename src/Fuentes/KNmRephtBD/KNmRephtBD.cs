@@ -20,9 +20,9 @@ namespace KNmRephtBD
 
 		private string g_Txterror;
 
-		private string g_valueA;
+		private string g_servidor;
 
-		private string g_valueB;
+		private string g_puerto;
 
 		private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
@@ -32,7 +32,7 @@ namespace KNmRephtBD
 
 		private void InicializaServer()
 		{
-			Set_Appserver(g_valueA, g_valueB);
+			Set_Appserver(g_servidor, g_puerto);
 			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
 			{
 				throw new COMException(g_Txterror);
@@ -588,11 +588,11 @@ namespace KNmRephtBD
 		{
 		}
 
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string servidor, string puerto)
 		{
-			g_valueA = valueA;
-			g_valueB = valueB;
-			com = (new ServiceWrapper<IKNmRephtWCF>(valueA, valueB)).Channel;
+			g_servidor = servidor;
+			g_puerto = puerto;
+			com = new ServiceWrapper<IKNmRephtWCF>(servidor, puerto).Channel;
 		}
 
 		public void Dispose()
