@@ -42,8 +42,6 @@ namespace KNmRephtBD
 		public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
 		{
 			object variable;
-			object variable1;
-			object variable2;
 			try
 			{
 				variable = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -64,10 +62,10 @@ namespace KNmRephtBD
 			catch (CommunicationException)
 			{
 				InicializaServer();
-				variable1 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				if (variable1 != null)
+				variable = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+				if (variable != null)
 				{
-					return variable1;
+					return variable;
 				}
 				else
 				{
@@ -77,10 +75,10 @@ namespace KNmRephtBD
 			catch (TimeoutException)
 			{
 				InicializaServer();
-				variable2 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				if (variable2 != null)
+				variable = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+				if (variable != null)
 				{
-					return variable2;
+					return variable;
 				}
 				else
 				{
@@ -98,8 +96,6 @@ namespace KNmRephtBD
 		{
 			object[] objArray;
 			object variable;
-			object variable1;
-			object variable2;
 			if (CommandText == null)
 			{
 				CommandText = "";
@@ -131,16 +127,16 @@ namespace KNmRephtBD
 			catch (CommunicationException)
 			{
 				InicializaServer();
-				variable1 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+				variable = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
 				Params = "";
-				return variable1;
+				return variable;
 			}
 			catch (TimeoutException)
 			{
 				InicializaServer();
-				variable2 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+				variable = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
 				Params = "";
-				return variable2;
+				return variable;
 			}
 			catch (Exception exception3)
 			{
@@ -152,16 +148,14 @@ namespace KNmRephtBD
 		public object AS_DataRequest(string ProviderName, object Data)
 		{
 			object[] data;
-			object[] objArray;
 			if (!(Data is DBNull))
 			{
 				data = (object[])Data;
 			}
 			else
 			{
-				objArray = new object[1];
-				objArray[0] = "";
-				data = objArray;
+				data = new object[1];
+				data[0] = "";
 			}
 			try
 			{
@@ -309,9 +303,8 @@ namespace KNmRephtBD
 				g_data_in = p_data_in;
 				object[] objArray = (object[])p_data_in;
 				object[] objArray1;
-				int num1 = com.ProgramLogin(objArray, out objArray1, out p_txtError);
+				num = com.ProgramLogin(objArray, out objArray1, out p_txtError);
 				p_data_out = objArray1;
-				num = num1;
 			}
 			catch (FaultException faultException)
 			{
@@ -343,19 +336,16 @@ namespace KNmRephtBD
 		public int Generic(object pDataIN, out object pDataOUT)
 		{
 			object[] objArray;
-			object[] objArray1;
 			int num1;
 			object[] objArray2;
 			if (!(pDataIN is DBNull))
 			{
-				objArray1 = (object[])pDataIN;
-				objArray = objArray1;
+				objArray = (object[])pDataIN;
 			}
 			else
 			{
-				objArray2 = new object[1];
-				objArray2[0] = "";
-				objArray = objArray2;
+				objArray = new object[1];
+				objArray[0] = "";
 			}
 
 			try
@@ -477,14 +467,10 @@ namespace KNmRephtBD
 		public int GenerarRMT(object pDataIN)
 		{
 			object[] objArray;
-			object[] objArray1;
-			int num;
 			try
 			{
-				objArray1 = (object[])pDataIN;
-				objArray = objArray1;
-				num = com.GenerarRMT(objArray);
-				return num;
+				objArray = (object[])pDataIN;
+				return com.GenerarRMT(objArray);
 			}
 			catch (FaultException faultException)
 			{
@@ -543,12 +529,6 @@ namespace KNmRephtBD
 			object[] objArray;
 			int num;
 			object[] objArray1;
-			object[] objArray2;
-			int num1;
-			object[] objArray3;
-			object[] objArray4;
-			object[] objArray5;
-			int num2;
 			try
 			{
 				objArray = (object[])pDataIN;
@@ -564,18 +544,18 @@ namespace KNmRephtBD
 			catch (CommunicationException)
 			{
 				InicializaServer();
-				objArray2 = (object[])pDataIN;
-				num1 = com.EjecutarSQL(objArray2, out objArray3, out pStError);
-				pDataOUT = objArray3;
-				return num1;
+				objArray = (object[])pDataIN;
+				num = com.EjecutarSQL(objArray, out objArray1, out pStError);
+				pDataOUT = objArray1;
+				return num;
 			}
 			catch (TimeoutException)
 			{
 				InicializaServer();
-				objArray4 = (object[])pDataIN;
-				num2 = com.EjecutarSQL(objArray4, out objArray5, out pStError);
-				pDataOUT = objArray5;
-				return num2;
+				objArray = (object[])pDataIN;
+				num = com.EjecutarSQL(objArray, out objArray1, out pStError);
+				pDataOUT = objArray1;
+				return num;
 			}
 			catch (Exception exception1)
 			{
